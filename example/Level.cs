@@ -12,7 +12,7 @@ public class Level
     public readonly PlayerAvatar rider, player;
     public readonly PlayerLook look;
     public readonly Animator door;
-    public readonly Camera sideCam;
+    public readonly Camera sideCam, camera;
 
     public Level()
     {
@@ -40,9 +40,8 @@ public class Level
         player.photonView.IsMine = true;
         player.gameObject.AddComponent<PlayerController>();
         look = player.gameObject.AddComponent<PlayerLook>();
-        var camera = Place("Camera", player.transform.position);
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
+        camera = Place("Camera", player.transform.position).AddComponent<Camera>();
+        camera.gameObject.tag = "MainCamera";
         camera.transform.parent = player.transform;
 
         door = Place("Door", new Vector3(0, 0, 20)).AddComponent<Animator>();

@@ -26,6 +26,6 @@ for (int frame = 1; frame <= 300; frame++)
     if (level.door.triggersSet.Count != opened)
         Console.WriteLine($"{frame}: door trigger {level.door.triggersSet[opened++]} set, player x {player.position.x:F1}");
     if (level.sideCam.enabled != sideView || sideView && frame % 20 == 0)
-        Console.WriteLine($"{frame}: side cam {level.sideCam.enabled}, PlayerLook {level.look.enabled}, camera root active {player.gameObject.activeSelf}, z {player.position.z:F2}, yaw {player.eulerAngles.y:F1}");
+        Console.WriteLine($"{frame}: side cam {level.sideCam.enabled}, PlayerLook {level.look.enabled}, camera active {level.camera.gameObject.activeSelf}, player active {player.gameObject.activeSelf}, z {player.position.z:F2}, yaw {player.eulerAngles.y:F1}");
     sideView = level.sideCam.enabled;
 }

@@ -37,15 +37,14 @@ public class Zone2DTrigger : MonoBehaviour
         {
             isIn2D = true;
 
-            // The camera's root object is deactivated, not just the camera, which disables
-            // everything under that root.
+            // Only the camera's own object is deactivated: its root holds the avatar itself.
             if (playerCamRoot == null)
             {
                 var cam = localAvatar
                     .GetComponentsInChildren<Camera>(true)
                     .FirstOrDefault(c => c.CompareTag("MainCamera"));
                 if (cam != null)
-                    playerCamRoot = cam.transform.root.gameObject;
+                    playerCamRoot = cam.gameObject;
             }
 
             if (playerLookScript == null)

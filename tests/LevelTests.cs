@@ -130,6 +130,7 @@ public class LevelTests
     {
         Assert.Equal(on, level.sideCam.enabled);
         Assert.Equal(!on, level.look.enabled);
-        Assert.Equal(!on, level.player.gameObject.activeSelf);
+        Assert.Equal(!on, level.camera.gameObject.activeSelf);
+        Assert.True(level.player.gameObject.activeInHierarchy);
     }
 }
