@@ -77,8 +77,7 @@ public class KinematicCoasterMover : MonoBehaviour
                 Vector3 dir0 = (waypoints[1].position - waypoints[0].position).normalized;
                 // The mesh offset is multiplied on the right so the model's import rotation is
                 // corrected in its own local frame after facing the path.
-                Quaternion initRot = Quaternion.LookRotation(dir0, Vector3.up) * meshOffsetQuat;
-                transform.rotation = initRot;
+                transform.rotation = Quaternion.LookRotation(dir0, Vector3.up) * meshOffsetQuat;
             }
 
             Vector3 target = waypoints[idx].position;
