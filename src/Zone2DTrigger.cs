@@ -16,7 +16,7 @@ public class Zone2DTrigger : MonoBehaviour
 
     private bool isIn2D = false;
     private PlayerAvatar localAvatar;
-    private GameObject playerCamRoot;
+    private GameObject playerCamObject;
     private MonoBehaviour playerLookScript;
 
     void FixedUpdate()
@@ -38,13 +38,13 @@ public class Zone2DTrigger : MonoBehaviour
             isIn2D = true;
 
             // Only the camera's own object is deactivated: its root holds the avatar itself.
-            if (playerCamRoot == null)
+            if (playerCamObject == null)
             {
                 var cam = localAvatar
                     .GetComponentsInChildren<Camera>(true)
                     .FirstOrDefault(c => c.CompareTag("MainCamera"));
                 if (cam != null)
-                    playerCamRoot = cam.gameObject;
+                    playerCamObject = cam.gameObject;
             }
 
             if (playerLookScript == null)
@@ -56,13 +56,13 @@ public class Zone2DTrigger : MonoBehaviour
             }
 
             if (sideCam)     sideCam.enabled    = true;
-            if (playerCamRoot) playerCamRoot.SetActive(false);
+            if (playerCamObject) playerCamObject.SetActive(false);
             if (playerLookScript) playerLookScript.enabled = false;
         }
         else if (isIn2D && dist > triggerRadius + 1f)
         {
             if (sideCam)       sideCam.enabled    = false;
-            if (playerCamRoot) playerCamRoot.SetActive(true);
+            if (playerCamObject) playerCamObject.SetActive(true);
             if (playerLookScript) playerLookScript.enabled = true;
 
             isIn2D = false;
