@@ -143,7 +143,6 @@ public class Transform : Component
     }
 
     public Vector3 eulerAngles => rotation.eulerAngles;
-    public Transform root => _parent?.root ?? this;
 
     /// <summary>
     /// Keeps the world position and rotation.
